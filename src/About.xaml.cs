@@ -6,6 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using Helpers;
 
 namespace BatteryStatus
 {

@@ -241,7 +241,7 @@ namespace Microsoft.Phone.Tasks
     public class WebBrowserTask
     {
         public Uri Uri { get; set; }
-        public void Show() { Console.WriteLine("[browser] " + Uri); }
+        public void Show() { Console.WriteLine("[browser] " + Uri.OriginalString); }
     }
 
     public class EmailComposeTask

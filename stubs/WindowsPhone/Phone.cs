@@ -99,14 +99,10 @@ namespace System.IO.IsolatedStorage
 
 namespace Microsoft.Phone.Controls
 {
-    public enum PageOrientation { None, Portrait, Landscape, PortraitUp, PortraitDown, LandscapeLeft, LandscapeRight }
-    public enum SupportedPageOrientation { Portrait, Landscape, PortraitOrLandscape }
+    public enum PageOrientation { Portrait, PortraitUp, LandscapeLeft, LandscapeRight }
+    public enum SupportedPageOrientation { Portrait, PortraitOrLandscape }
 
-    public class OrientationChangedEventArgs : EventArgs
-    {
-        public OrientationChangedEventArgs(PageOrientation orientation) { Orientation = orientation; }
-        public PageOrientation Orientation { get; }
-    }
+    public class OrientationChangedEventArgs : EventArgs { }
 
     public class PhoneApplicationPage : Page
     {
@@ -120,7 +116,7 @@ namespace Microsoft.Phone.Controls
         {
             if (SupportedOrientations == SupportedPageOrientation.Portrait) return;
             Orientation = Orientation == PageOrientation.LandscapeLeft ? PageOrientation.PortraitUp : PageOrientation.LandscapeLeft;
-            OrientationChanged?.Invoke(this, new OrientationChangedEventArgs(Orientation));
+            OrientationChanged?.Invoke(this, new OrientationChangedEventArgs());
         }
     }
 
@@ -137,17 +133,17 @@ namespace Microsoft.Phone.Controls
             string page = XamlLoader.Read(app, source.OriginalString).Attribute(XamlLoader.X + "Class").Value;
             var next = (PhoneApplicationPage)Activator.CreateInstance(app.GetType(page));
             if (Content is PhoneApplicationPage current) backStack.Push(current);
-            Show(next, source);
+            Show(next);
             return true;
         }
 
-        public void GoBack() { Show(backStack.Pop(), null); }
+        public void GoBack() { Show(backStack.Pop()); }
 
-        private void Show(PhoneApplicationPage page, Uri source)
+        private void Show(PhoneApplicationPage page)
         {
             Content = page;
             page.NavigationService = new NavigationService(this);
-            page.OnNavigatedTo(new NavigationEventArgs(source));
+            page.OnNavigatedTo(new NavigationEventArgs());
             page.OnLoaded();
         }
     }
@@ -251,7 +247,7 @@ namespace Microsoft.Phone.Tasks
         public void Show() { Console.WriteLine("[e-mail] to " + To + ", subject " + Subject); }
     }
 
-    public enum ConnectionSettingsType { WiFi, Bluetooth, Cellular, AirplaneMode }
+    public enum ConnectionSettingsType { WiFi, Cellular }
 
     public class ConnectionSettingsTask
     {

@@ -64,19 +64,13 @@ namespace Telerik.Windows.Controls
         public DataTemplate ItemTemplate { get; set; }
     }
 
-    public class ValueChangedEventArgs<T> : EventArgs
-    {
-        public ValueChangedEventArgs(T oldValue, T newValue) { OldValue = oldValue; NewValue = newValue; }
-        public T OldValue { get; }
-        public T NewValue { get; }
-    }
+    public class ValueChangedEventArgs<T> : EventArgs { }
 
     public class RadDatePicker : Control
     {
         // The picker opens on today's date.
         private DateTime? value = DateTime.Today;
 
-        public object Header { get; set; }
         public event EventHandler<ValueChangedEventArgs<object>> ValueChanged;
 
         public DateTime? Value
@@ -85,9 +79,8 @@ namespace Telerik.Windows.Controls
             set
             {
                 if (this.value == value) return;
-                DateTime? old = this.value;
                 this.value = value;
-                ValueChanged?.Invoke(this, new ValueChangedEventArgs<object>(old, value));
+                ValueChanged?.Invoke(this, new ValueChangedEventArgs<object>());
             }
         }
     }
@@ -122,14 +115,10 @@ namespace Telerik.Windows.Controls
         public double Minimum { get; set; }
     }
 
-    public class DateTimeCategoricalAxis : Axis
-    {
-        public string LabelFormat { get; set; }
-    }
+    public class DateTimeCategoricalAxis : Axis { }
 
     public class LineSeries
     {
-        public object ItemsSource { get; set; }
         public string CategoryBinding { get; set; }
         public string ValueBinding { get; set; }
     }
@@ -153,7 +142,6 @@ namespace Telerik.Windows.Controls
 
     public class ChartTrackBallBehavior
     {
-        public bool ShowIntersectionPoints { get; set; }
         public event EventHandler<TrackBallInfoEventArgs> TrackInfoUpdated;
         internal void OnTrackInfoUpdated(TrackBallInfoEventArgs e) { TrackInfoUpdated?.Invoke(this, e); }
     }

@@ -14,12 +14,11 @@ namespace System.Windows
 {
     public class DependencyProperty
     {
-        internal string Name;
         internal Type PropertyType;
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType)
         {
-            return new DependencyProperty { Name = ownerType.Name + "." + name, PropertyType = propertyType };
+            return new DependencyProperty { PropertyType = propertyType };
         }
     }
 
@@ -39,7 +38,7 @@ namespace System.Windows
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
     public enum Visibility { Visible, Collapsed }
     public enum TextWrapping { NoWrap, Wrap }
-    public enum HorizontalAlignment { Left, Center, Right, Stretch }
+    public enum HorizontalAlignment { Stretch, Left }
     public enum MessageBoxButton { OK, OKCancel }
     public enum MessageBoxResult { None, OK, Cancel }
 
@@ -181,7 +180,6 @@ namespace System.Windows.Controls
     public class Control : FrameworkElement
     {
         public Brush Foreground { get; set; }
-        public Brush Background { get; set; }
         public FontFamily FontFamily { get; set; }
         public double FontSize { get; set; }
         public bool IsEnabled { get; set; } = true;
@@ -190,7 +188,6 @@ namespace System.Windows.Controls
     public class ContentControl : Control
     {
         public object Content { get; set; }
-        internal override double Natural() { return Content is UIElement element ? element.DesiredSize.Height : base.Natural(); }
     }
 
     public class UserControl : Control
@@ -313,10 +310,7 @@ namespace System.Windows.Controls
         public double Value { get; set; }
     }
 
-    public class ListBox : Control
-    {
-        public System.Collections.IEnumerable ItemsSource { get; set; }
-    }
+    public class ListBox : System.Windows.Controls.Primitives.Selector { }
 
     public class Image : FrameworkElement
     {
@@ -364,8 +358,7 @@ namespace System.Windows.Media
 
     public class FontFamily
     {
-        public FontFamily(string source) { Source = source; }
-        public string Source { get; }
+        public FontFamily(string familyName) { }
     }
 
     public class ImageSource { }
@@ -389,11 +382,7 @@ namespace System.Windows.Input
 
 namespace System.Windows.Navigation
 {
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(Uri uri) { Uri = uri; }
-        public Uri Uri { get; }
-    }
+    public class NavigationEventArgs : EventArgs { }
 
     public sealed class NavigationService
     {

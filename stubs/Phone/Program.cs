@@ -281,7 +281,7 @@ namespace Phone
                 case RadCartesianChart chart when chart.DataContext is IList data:
                     parts.Add(data.Count + " points:" + string.Concat(data.Cast<object>().Select((item, i) => "\n    [" + i + "] " + Item(item))));
                     break;
-                case RadPieChart pie:
+                case RadPieChart pie when pie.Series[0].DataPoints.Count > 0:
                     double sum = pie.Series[0].DataPoints.Sum(p => p.Value);
                     parts.Add("slices " + string.Join(" / ", pie.Series[0].DataPoints.Select(p => (100 * p.Value / sum).ToString("0.#") + "%" + (p.OffsetFromCenter > 0 ? " (pulled out)" : ""))));
                     break;

@@ -353,7 +353,6 @@ namespace System.Windows.Media
     {
         public SolidColorBrush(string color) { Color = color; }
         public string Color { get; }
-        public override string ToString() { return Color; }
     }
 
     public class FontFamily

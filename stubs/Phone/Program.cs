@@ -30,7 +30,7 @@ namespace Phone
     internal static class Program
     {
         private const string Help = "commands: show, tap NAME, bar N, menu N, pick NAME N, date NAME yyyy-MM-dd, track NAME N, back, rotate, "
-            + "battery PERCENT MV charging|battery, network OPERATOR on|off on|off, agent, wait SECONDS, exit";
+            + "battery PERCENT MV charging|battery, network OPERATOR on|off on|off, agents on|off, agent, wait SECONDS, exit";
         private static App app;
 
         private static PhoneApplicationPage Page { get { return (PhoneApplicationPage)app.RootFrame.Content; } }
@@ -118,6 +118,9 @@ namespace Phone
                     DeviceNetworkInformation.CellularMobileOperator = words[1];
                     DeviceNetworkInformation.IsWiFiEnabled = OneOf(words[2], "on", "off");
                     DeviceNetworkInformation.IsCellularDataEnabled = OneOf(words[3], "on", "off");
+                    break;
+                case "agents/1":
+                    ScheduledActionService.Disabled = !OneOf(words[1], "on", "off");
                     break;
                 case "agent/0":
                     ScheduledTask[] tasks = ScheduledActionService.Actions.Values.OfType<ScheduledTask>().ToArray();

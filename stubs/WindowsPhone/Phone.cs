@@ -304,8 +304,12 @@ namespace Microsoft.Phone.Scheduler
     {
         internal static readonly Dictionary<string, ScheduledAction> Actions = new Dictionary<string, ScheduledAction>();
 
+        // The phone's user has turned off this app's background agents in the system settings.
+        internal static bool Disabled { get; set; }
+
         public static ScheduledAction Find(string name)
         {
+            if (Disabled) throw new InvalidOperationException("BNS Error: The action is disabled");
             return Actions.TryGetValue(name, out ScheduledAction action) ? action : null;
         }
 

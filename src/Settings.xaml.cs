@@ -250,14 +250,14 @@ namespace BatteryStatus
                 // The task is given an expiry 14 days out; saving again re-adds it with a fresh
                 // expiry.
                 periodicTask.ExpirationTime = DateTime.Now.AddDays(14);
-                // A periodic task with the same name cannot be added twice, so any existing one is
-                // removed first.
-                if (ScheduledActionService.Find(periodicTask.Name) != null)
-                {
-                    ScheduledActionService.Remove("Battery Status");
-                }
                 try
                 {
+                    // A periodic task with the same name cannot be added twice, so any existing one is
+                    // removed first.
+                    if (ScheduledActionService.Find(periodicTask.Name) != null)
+                    {
+                        ScheduledActionService.Remove("Battery Status");
+                    }
                     ScheduledActionService.Add(periodicTask);
 
                     if ((bool)radioButton10Min.IsChecked)
@@ -273,11 +273,26 @@ namespace BatteryStatus
                     {
                         MessageBox.Show("Background agents for this application have been disabled by the user. Reenable in settings.");
                     }
+                    else
+                    {
+                        MessageBox.Show(exception.Message);
+                    }
                 }
             }
-            else if(ScheduledActionService.Find("Battery Status") != null)
+            else
             {
-                ScheduledActionService.Remove("Battery Status");
+                try
+                {
+                    if (ScheduledActionService.Find("Battery Status") != null)
+                    {
+                        ScheduledActionService.Remove("Battery Status");
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // Find throws when the user has turned off this app's background agents; no
+                    // task of this app runs then, so there is nothing to remove.
+                }
             }
 
             // Set only when the user confirmed the delete prompt from the history switch; clearing
@@ -417,6 +432,7 @@ namespace BatteryStatus
             }
             else
             {
+                DeleteHistory = false;
                 toggleSwitchLog.Content = Localization.AppResources.on;
             }
         }

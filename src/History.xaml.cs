@@ -76,7 +76,7 @@ namespace BatteryStatus
             
             DateTime from =((DateTime)fromDatePicker.Value);
             DateTime to = ((DateTime)toDatePicker.Value),
-                    toPlusOne = to.AddHours(23).AddMinutes(59);
+                    toPlusOne = to.AddDays(1);
 
             LinearAxis axis = new LinearAxis();
 
@@ -95,10 +95,9 @@ namespace BatteryStatus
                 radChart1.VerticalAxis = axis;
                 foreach (HistoryStore data in historyList)
                 {
-                    // Only samples from the start of "from" up to 23:59 on "to" are kept. The
+                    // Only samples from the start of "from" to the end of "to" are kept. The
                     // picker dates are taken as midnight, so a range of 5 to 7 March keeps samples
-                    // from 00:00 on the 5th to just before 23:59 on the 7th, and the last minute
-                    // of "to" is left out.
+                    // from 00:00 on the 5th to the end of the 7th.
                     if ((data.Date >= from) && (data.Date < toPlusOne))
                         chartData.Add(new BatteryChartData(data.Percent, data.Date));
                 }
@@ -268,7 +267,7 @@ namespace BatteryStatus
             {
                 case 0: //Today
                     custom = false;
-                    // Both pickers get the same day. FillData then widens "to" by 23:59, so the
+                    // Both pickers get the same day. FillData then widens "to" by a day, so the
                     // range covers today.
                     fromDatePicker.Value = toDatePicker.Value = DateTime.Today;
                     break;

@@ -13,7 +13,7 @@ namespace BatteryStatus.Tests
         {
             List<HistoryStore> samples = Today(false, true, true, false);
             samples.Insert(0, new HistoryStore { Date = DateTime.Today.AddDays(-1), Charging = true });
-            samples.Add(new HistoryStore { Date = DateTime.Today.AddHours(23).AddMinutes(59) });
+            samples.Add(new HistoryStore { Date = DateTime.Today.AddDays(1) });
 
             ReportHistory report = new ReportHistory(samples, DateTime.Today, DateTime.Today);
             Assert.Equal(TimeSpan.FromHours(1), report.TimeOnBattery);

@@ -68,7 +68,7 @@ namespace Helpers
     }
 
     /// <summary>
-    /// Time on battery and time on charge over the samples from "from" up to 23:59 on "to", the
+    /// Time on battery and time on charge over the samples from "from" to the end of "to", the
     /// range that History's chart draws. The time between two samples counts to the state of the
     /// earlier one.
     /// </summary>
@@ -76,7 +76,7 @@ namespace Helpers
     {
         public ReportHistory(List<HistoryStore> list, DateTime from, DateTime to)
         {
-            DateTime toPlusOne = to.AddHours(23).AddMinutes(59);
+            DateTime toPlusOne = to.AddDays(1);
             HistoryStore previous = null;
 
             foreach (HistoryStore data in list)

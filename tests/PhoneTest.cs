@@ -41,6 +41,7 @@ namespace BatteryStatus.Tests
             }
             IsolatedStorageSettings.applicationSettings = null;
             ScheduledActionService.Actions.Clear();
+            ScheduledActionService.Disabled = false;
             Console.SetOut(Screen);
         }
 

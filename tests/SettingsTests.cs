@@ -67,27 +67,20 @@ namespace BatteryStatus.Tests
         public void SavesWithTheMessageWhenBackgroundAgentsAreOff()
         {
             ScheduledActionService.Disabled = true;
-            try
-            {
-                Start();
-                Answer("ok");
-                Open("Settings");
-                Named<RadListPicker>("listPicker").SelectedIndex = 2;
-                Bar(0);
-                Assert.IsType<MainPage>(Page);
-                Assert.Equal(2, Settings["icons"]);
+            Start();
+            Answer("ok");
+            Open("Settings");
+            Named<RadListPicker>("listPicker").SelectedIndex = 2;
+            Bar(0);
+            Assert.IsType<MainPage>(Page);
+            Assert.Equal(2, Settings["icons"]);
 
-                Open("Settings");
-                Switch("toggleSwitchLiveTile").IsChecked = true;
-                Answer("ok");
-                Bar(0);
-                Assert.Contains("Reenable in settings.", Screen.ToString());
-                Assert.IsType<MainPage>(Page);
-            }
-            finally
-            {
-                ScheduledActionService.Disabled = false;
-            }
+            Open("Settings");
+            Switch("toggleSwitchLiveTile").IsChecked = true;
+            Answer("ok");
+            Bar(0);
+            Assert.Contains("Reenable in settings.", Screen.ToString());
+            Assert.IsType<MainPage>(Page);
         }
 
         [Theory]

@@ -53,14 +53,14 @@ namespace BatteryStatus
             // valid.
             if (Convert.ToBoolean(settings["keepHistory"]))
             {
-                HistoryList = (HistoryHelper.readHistoryFile());
+                HistoryList = HistoryHelper.readHistoryFile();
             }
 
             // The code takes index 0 as the date the "whole" interval starts from. If the list is
             // empty, _veryLastDate stays at DateTime.MinValue, and choosing "whole" puts that
             // value in the from picker.
             if (HistoryList.Count != 0)
-                _veryLastDate = ((List<HistoryStore>)HistoryList)[0].Date;
+                _veryLastDate = HistoryList[0].Date;
             else
                 ((ApplicationBarMenuItem)ApplicationBar.MenuItems[0]).IsEnabled = false;
 

@@ -55,7 +55,7 @@ namespace BatteryStatus
                 textBlockTotalCount.Text = memory.TotalMemory.ToString() + " " + Localization.AppResources.MB;
                 textAvailableCount.Text = memory.AvailMemory.ToString() + " " + Localization.AppResources.MB;
             }
-            catch (Exception exception) { }
+            catch (Exception) { }
         }
 
         /// <summary>
